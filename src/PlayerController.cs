@@ -92,14 +92,14 @@ public class PlayerController : MonoBehaviour
 
 
     /// <summary>
-    /// This assigns a fixed rotation rather than composing one, so it always sets the same
-    /// orientation and only the flag toggles. The flag records which way the sprite should face.
+    /// Turns the player the other way: flipped when the flag becomes true, back to identity when
+    /// it becomes false. The flag records which way the sprite faces.
     /// </summary>
     private void Invertir()
     {
-        this.transform.rotation = new Quaternion(0, 180, 0, 0);
-
         invertido = !invertido;
+
+        this.transform.rotation = invertido ? new Quaternion(0, 180, 0, 0) : Quaternion.identity;
     }
 
 
@@ -264,11 +264,11 @@ public class PlayerController : MonoBehaviour
 
         else if (Input.GetKeyDown(KeyCode.C) && other.gameObject.CompareTag("Vegetable"))
         {
-            // This script does not call vegetableWasRemoved, so GameManager keeps its
-            // one-vegetable flag set.
+            // Lets GameManager restart its vegetable countdown, so the next vegetable can spawn.
             gotItem = true;
             ingrediente = other.GetComponent<Ingredient>().getTypeIng();
             Debug.Log(ingrediente);
+            GameObject.FindGameObjectWithTag("GameController").GetComponent<GameManager>().vegetableWasRemoved();
             Destroy(other.gameObject);
         }
     }
@@ -290,6 +290,7 @@ public class PlayerController : MonoBehaviour
             gotItem = true;
             ingrediente = other.GetComponent<Ingredient>().getTypeIng();
             Debug.Log(ingrediente);
+            GameObject.FindGameObjectWithTag("GameController").GetComponent<GameManager>().vegetableWasRemoved();
             Destroy(other.gameObject);
 
         }

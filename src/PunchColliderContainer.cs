@@ -6,7 +6,9 @@ using UnityEngine;
 /// </summary>
 public class PunchColliderContainer : MonoBehaviour
 {
-    Vector3 Offset;
+    // Vector3.up stands for "no movement". It is in place before Move can be called, so Move's
+    // offset stands.
+    Vector3 Offset = Vector3.up;
     float TimeStamp;
     float LiveTime;
 
@@ -25,8 +27,6 @@ public class PunchColliderContainer : MonoBehaviour
 
     void Start()
     {
-        // Vector3.up stands for "no movement". A Move call before Start is overwritten here.
-        Offset = Vector3.up;
         TimeStamp = Time.realtimeSinceStartup;
         LiveTime = 0.3f;
     }

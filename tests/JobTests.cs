@@ -155,6 +155,27 @@ public class JobTests
     }
 
     [Fact]
+    public void Job2_APunchFacesTheDominantDirectionAndTurnsBackFromLeft()
+    {
+        Engine.Load(Level.Build);
+        Level.Play("LeftArrow X");
+        Assert.True(PlayerAnimator.GetBool("Side"));
+        Assert.Equal(new Quaternion(0, 180, 0, 0), Player.rotation);
+
+        Level.Play("RightArrow X");
+        Assert.True(PlayerAnimator.GetBool("Side"));
+        Assert.Equal(Quaternion.identity, Player.rotation);
+
+        Level.Play("LeftArrow X");
+        Level.Play("DownArrow X");
+        Assert.True(PlayerAnimator.GetBool("Down"));
+        Assert.False(PlayerAnimator.GetBool("Side"));
+        Assert.Equal(Quaternion.identity, Player.rotation);
+        Level.Play("UpArrow X");
+        Assert.True(PlayerAnimator.GetBool("Up"));
+    }
+
+    [Fact]
     public void Job3_TwoLightPunchesKnockARaverBackThenKillIt()
     {
         Engine.Load(Level.Build);
@@ -174,6 +195,28 @@ public class JobTests
         Level.Play("X");
         Level.Play("");
         Assert.DoesNotContain(raver, All("Raver"));
+    }
+
+    [Fact]
+    public void Job4_AHeavyPunchDriftsByItsMoveOffsetAndALightOneStays()
+    {
+        Engine.Load(Level.Build);
+        Func<Vector3> hitbox = () => UnityEngine.Object.FindObjectOfType<PunchColliderContainer>().transform.position;
+        Func<Vector3> drift = () =>
+        {
+            Vector3 start = hitbox(), last = start;
+            for (; Punches() > 0; Level.Play(""))
+            {
+                last = hitbox();
+            }
+            return last - start;
+        };
+
+        Level.Play("Z");
+        Assert.Equal("Z", PlayerAnimator.trigger);
+        Assert.True(Vector3.Distance(new Vector3(-0.5f, 0, 0.25f), drift()) < 0.1f);
+        Level.Play("X");
+        Assert.Equal(Vector3.zero, drift());
     }
 
     [Fact]
@@ -217,6 +260,28 @@ public class JobTests
         }
         Assert.Equal(51, spawns[0]);
         Assert.True(spawns[2] - spawns[1] < spawns[1] - spawns[0]);
+    }
+
+    [Fact]
+    public void Job6_APickedUpVegetableShowsInTheInventoryAndTheNextAppearsAfterTheWait()
+    {
+        Engine.Load(Level.Build);
+        Assert.True(Until(() => All("Vegetable").Count > 0, 60));
+        Level.Play("");
+        GameObject vegetable = All("Vegetable")[0];
+        Ingredient ingredient = vegetable.GetComponent<Ingredient>();
+        Assert.True(Flat(vegetable.transform.position) <= 6);
+        Assert.Same(ingredient.ingridientsModels[ingredient.getTypeIng()], vegetable.GetComponent<MeshFilter>().mesh);
+
+        WalkTo(() => vegetable.transform.position, 0.5f);
+        Level.Play("C");
+        Assert.Empty(All("Vegetable"));
+        Assert.Same(UnityEngine.Object.FindObjectOfType<ReceiptController>().posibleIngridients[ingredient.getTypeIng()], Inventory());
+
+        Level.Play("*49");
+        Assert.Empty(All("Vegetable"));
+        Level.Play("*2");
+        Assert.Single(All("Vegetable"));
     }
 
     [Fact]
