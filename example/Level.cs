@@ -159,9 +159,9 @@ public static class Level
             "frame " + Engine.frame,
             "player " + player.position + (player.rotation.Equals(Quaternion.identity) ? "" : " flipped"),
             "pot " + GameObject.Find("Pot").transform.position,
-            "ravers " + Positions("Raver"),
-            "vegetables " + Positions("Vegetable"),
-            "punches " + Engine.Live().Count(o => o.GetComponent<PunchColliderContainer>() != null),
+            "ravers " + Positions(o => o.CompareTag("Raver")),
+            "vegetables " + Positions(o => o.CompareTag("Vegetable")),
+            "punches " + Positions(o => o.GetComponent<PunchColliderContainer>() != null),
             "wanted " + Name(GameObject.FindGameObjectWithTag("Receipt").GetComponentsInChildren<SpriteRenderer>()[1].sprite),
             "held " + Name(GameObject.FindGameObjectWithTag("Inventory").GetComponent<SpriteRenderer>().sprite),
             "rounds " + GameObject.FindGameObjectWithTag("Rounds").GetComponent<Text>().text,
@@ -178,9 +178,9 @@ public static class Level
         return string.Join(" | ", parts);
     }
 
-    static string Positions(string tag)
+    static string Positions(Func<GameObject, bool> shown)
     {
-        return string.Join(" ", Engine.Live().Where(o => o.CompareTag(tag)).Select(o => o.transform.position.ToString()));
+        return string.Join(" ", Engine.Live().Where(shown).Select(o => o.transform.position.ToString()));
     }
 
     static string Name(Sprite sprite)

@@ -148,7 +148,6 @@ namespace UnityEngine
         public Vector3 localPosition
         {
             get { return local; }
-            set { local = value; }
         }
 
         public Vector3 position
