@@ -108,6 +108,23 @@ public class JobTests
         return pressed;
     }
 
+    static void ProcessAtTable()
+    {
+        WalkToTable();
+        Level.Play("C");
+        Solve();
+    }
+
+    // After the result screen shows, a key held for 99 frames changes nothing; the next reloads.
+    static void AKeyReloadsOnlyAfter100Frames()
+    {
+        GameObject player = Tagged("Player");
+        Level.Play("Space *99");
+        Assert.Same(player, Tagged("Player"));
+        Level.Play("Space");
+        Assert.NotSame(player, Tagged("Player"));
+    }
+
     // Plays from a new level with other random numbers until play returns true.
     static void Retry(Func<bool> play)
     {
@@ -382,9 +399,7 @@ public class JobTests
             Assert.Equal("3", Rounds());
 
             int wanted = Wanted();
-            WalkToTable();
-            Level.Play("C");
-            Solve();
+            ProcessAtTable();
             WalkToPot();
             Level.Play("C");
             if (Ended())
@@ -408,9 +423,7 @@ public class JobTests
             {
                 return false;
             }
-            WalkToTable();
-            Level.Play("C");
-            Solve();
+            ProcessAtTable();
             WalkToPot();
             if (Ended())
             {
@@ -419,12 +432,7 @@ public class JobTests
             Level.Play("C");
             Assert.True(Ended());
             Assert.Equal("You eat the stew! Press a Button to respawn", Result());
-
-            GameObject player = Tagged("Player");
-            Level.Play("Space *99");
-            Assert.Same(player, Tagged("Player"));
-            Level.Play("Space");
-            Assert.NotSame(player, Tagged("Player"));
+            AKeyReloadsOnlyAfter100Frames();
             return true;
         });
     }
@@ -437,11 +445,6 @@ public class JobTests
         Assert.True(Until(Ended, 3000));
         Assert.True(Flat(GameObject.Find("Pot").transform.position) > 10);
         Assert.StartsWith("The ravers pushed the stew out", Result());
-
-        GameObject player = Tagged("Player");
-        Level.Play("Space *99");
-        Assert.Same(player, Tagged("Player"));
-        Level.Play("Space");
-        Assert.NotSame(player, Tagged("Player"));
+        AKeyReloadsOnlyAfter100Frames();
     }
 }
