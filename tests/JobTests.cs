@@ -368,7 +368,7 @@ public class JobTests
                 {
                     sequence = true;
                     Assert.Equal(4, keys.Count);
-                    Assert.DoesNotContain(keys.Skip(1), k => k == keys[keys.IndexOf(k) - 1]);
+                    Assert.DoesNotContain(keys.Zip(keys.Skip(1)), pair => pair.First == pair.Second);
                 }
                 Assert.Equal(Wanted(), Held());
             }
