@@ -45,7 +45,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// Every frame is one fixed step, so a run repeats.
+    /// A frame is one fixed step unless the host asks for other, so a run repeats.
     /// </summary>
     public static class Time
     {
@@ -121,25 +121,29 @@ namespace UnityEngine
 
         /// <summary>
         /// One frame with these keys held, of which down went down in it: Start for new scripts,
-        /// FixedUpdate, the physics step, Update, then destroyed objects go and a level load runs.
+        /// FixedUpdate and the physics step as many times as steps (as when the frame rate and
+        /// the physics rate differ), Update, then destroyed objects go and a level load runs.
         /// </summary>
-        public static void Frame(IEnumerable<KeyCode> keys, IEnumerable<KeyCode> down)
+        public static void Frame(IEnumerable<KeyCode> keys, IEnumerable<KeyCode> down, int steps = 1)
         {
             Input.held = new HashSet<KeyCode>(keys);
             Input.down = new HashSet<KeyCode>(down);
             frame++;
-            Time.realtimeSinceStartup += Time.deltaTime;
+            Time.realtimeSinceStartup += Time.deltaTime * steps;
 
             foreach (MonoBehaviour script in Scripts().Where(s => !s.started))
             {
                 script.started = true;
                 Send(script, "Start", null);
             }
-            foreach (MonoBehaviour script in Scripts().Where(s => s.started))
+            for (int step = 0; step < steps; step++)
             {
-                Send(script, "FixedUpdate", null);
+                foreach (MonoBehaviour script in Scripts().Where(s => s.started))
+                {
+                    Send(script, "FixedUpdate", null);
+                }
+                Physics();
             }
-            Physics();
             foreach (MonoBehaviour script in Scripts().Where(s => s.started))
             {
                 Send(script, "Update", null);
