@@ -21,6 +21,10 @@ public class PlayerController : MonoBehaviour
     public int playableRadius;
     public Rigidbody PCC;
 
+    // Punch presses seen in Update, kept for the next physics step.
+    private bool lightPunchPressed;
+    private bool heavyPunchPressed;
+
     private Animator anim;
     private bool invertido;
 
@@ -85,7 +89,7 @@ public class PlayerController : MonoBehaviour
         }
 
         // The prefab must carry PunchColliderContainer, or the next line throws.
-        Rigidbody punch = Instantiate(PCC, this.transform.position + Offset, new Quaternion()) as Rigidbody;
+        Rigidbody punch = Instantiate(PCC, this.transform.position + Offset, Quaternion.identity) as Rigidbody;
         punch.gameObject.GetComponent<PunchColliderContainer>().Move(Move);
         anim.SetTrigger("Z");
     }
@@ -206,6 +210,12 @@ public class PlayerController : MonoBehaviour
     }
 
 
+    void Update()
+    {
+        lightPunchPressed |= Input.GetKeyDown(KeyCode.X);
+        heavyPunchPressed |= Input.GetKeyDown(KeyCode.Z);
+    }
+
     void FixedUpdate()
     {
         float moveHorizontal = Input.GetAxis("Horizontal");
@@ -215,11 +225,11 @@ public class PlayerController : MonoBehaviour
 
         // A punch step skips movement, so the velocity from the last step carries over and the
         // position is not clamped that step.
-        if (Input.GetKeyDown(KeyCode.X))
+        if (lightPunchPressed)
         {
             LightPunch(GetDiscreteDirection(direction));
         }
-        else if (Input.GetKeyDown(KeyCode.Z))
+        else if (heavyPunchPressed)
         {
             HeavyPunch(GetDiscreteDirection(direction));
         }
@@ -230,6 +240,9 @@ public class PlayerController : MonoBehaviour
             GetComponent<Rigidbody>().velocity = direction.normalized * speed;
             GetComponent<Rigidbody>().position = CheckRange(GetComponent<Rigidbody>().position, Vector3.zero);
         }
+
+        lightPunchPressed = false;
+        heavyPunchPressed = false;
     }
 
     /// <summary>

@@ -21,6 +21,10 @@ public class PlayerControllerOriginal : MonoBehaviour
     public int playableRadius;
     public Rigidbody PCC;
 
+    // Punch presses seen in Update, kept for the next physics step.
+    private bool lightPunchPressed;
+    private bool heavyPunchPressed;
+
    private void LightPunch(Vector3 direction)
     {
         Vector3 Offset;
@@ -70,7 +74,7 @@ public class PlayerControllerOriginal : MonoBehaviour
             Move = new Vector3(-0.5f, 0, -0.25f);
         }
 
-        Rigidbody punch = Instantiate(PCC, this.transform.position + Offset, new Quaternion()) as Rigidbody;
+        Rigidbody punch = Instantiate(PCC, this.transform.position + Offset, Quaternion.identity) as Rigidbody;
         punch.gameObject.GetComponent<PunchColliderContainer>().Move(Move);
     }
 
@@ -133,6 +137,12 @@ public class PlayerControllerOriginal : MonoBehaviour
         }
     }
 
+    void Update()
+    {
+        lightPunchPressed |= Input.GetKeyDown(KeyCode.X);
+        heavyPunchPressed |= Input.GetKeyDown(KeyCode.Z);
+    }
+
     void FixedUpdate()
     {
         float moveHorizontal = Input.GetAxis("Horizontal");
@@ -140,11 +150,11 @@ public class PlayerControllerOriginal : MonoBehaviour
 
         Vector3 direction = new Vector3(moveHorizontal, 0.0f, moveVertical);
 
-        if (Input.GetKeyDown(KeyCode.X))
+        if (lightPunchPressed)
         {
             LightPunch(GetDiscreteDirection(direction));
         }
-        else if (Input.GetKeyDown(KeyCode.Z))
+        else if (heavyPunchPressed)
         {
             HeavyPunch(GetDiscreteDirection(direction));
         }
@@ -155,6 +165,9 @@ public class PlayerControllerOriginal : MonoBehaviour
             GetComponent<Rigidbody>().velocity = direction.normalized * speed;
             GetComponent<Rigidbody>().position = CheckRange(GetComponent<Rigidbody>().position, Vector3.zero);
         }  
+
+        lightPunchPressed = false;
+        heavyPunchPressed = false;
     }
 
     /// <summary>
@@ -188,8 +201,8 @@ public class PlayerControllerOriginal : MonoBehaviour
             gotItem = true;
             ingrediente = other.GetComponent<Ingredient>().getTypeIng();
             
-            // Unlike the Stay path, pickup here does not tell GameManager, so the vegetable
-            // spawner stays blocked until a Stay pickup happens.
+            // As on the Stay path, GameManager is told, so the next vegetable can spawn.
+            GameObject.FindGameObjectWithTag("GameController").GetComponent<GameManager>().vegetableWasRemoved();
             Destroy(other.gameObject);
         }
     }

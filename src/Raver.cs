@@ -56,8 +56,10 @@ public class Raver : MonoBehaviour
         {
             if (ArrivedAtPot)
             {
-                // Removes its contribution from the pot's pusher count before it is destroyed.
+                // Removes its contribution from the pot's pusher count once, before it is
+                // destroyed at the end of the frame.
                 GameObject.Find("Pot").GetComponent<PotController>().oneLessGuyPushing();
+                ArrivedAtPot = false;
             }
 
           

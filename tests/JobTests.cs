@@ -175,20 +175,20 @@ public class JobTests
     public void Job2_APunchFacesTheDominantDirectionAndTurnsBackFromLeft()
     {
         Engine.Load(Level.Build);
-        Level.Play("LeftArrow X");
+        Level.Play("LeftArrow X *2");
         Assert.True(PlayerAnimator.GetBool("Side"));
         Assert.Equal(new Quaternion(0, 180, 0, 0), Player.rotation);
 
-        Level.Play("RightArrow X");
+        Level.Play("RightArrow X *2");
         Assert.True(PlayerAnimator.GetBool("Side"));
         Assert.Equal(Quaternion.identity, Player.rotation);
 
-        Level.Play("LeftArrow X");
-        Level.Play("DownArrow X");
+        Level.Play("LeftArrow X *2");
+        Level.Play("DownArrow X *2");
         Assert.True(PlayerAnimator.GetBool("Down"));
         Assert.False(PlayerAnimator.GetBool("Side"));
         Assert.Equal(Quaternion.identity, Player.rotation);
-        Level.Play("UpArrow X");
+        Level.Play("UpArrow X *2");
         Assert.True(PlayerAnimator.GetBool("Up"));
     }
 
@@ -200,7 +200,7 @@ public class JobTests
         GameObject raver = All("Raver")[0];
 
         WalkTo(() => raver.transform.position, 0.5f);
-        Level.Play("X");
+        Level.Play("X *2");
         Assert.Equal("X", PlayerAnimator.trigger);
         Assert.Equal(1, Punches());
         Assert.True(raver.GetComponent<Rigidbody>().velocity.magnitude > 0.5f);
@@ -209,9 +209,20 @@ public class JobTests
         Assert.Contains(raver, All("Raver"));
 
         WalkTo(() => raver.transform.position, 0.5f);
-        Level.Play("X");
+        Level.Play("X *2");
         Level.Play("");
         Assert.DoesNotContain(raver, All("Raver"));
+
+        // A press on a frame with no physics step lands at the next step; one on a frame with two
+        // steps lands once.
+        Level.Play("*20");
+        Engine.Frame(new[] { KeyCode.X }, new[] { KeyCode.X }, 0);
+        Level.Play("*2");
+        Assert.Equal(1, Punches());
+        Level.Play("*20");
+        Engine.Frame(new[] { KeyCode.X }, new[] { KeyCode.X }, 2);
+        Level.Play("");
+        Assert.Equal(1, Punches());
     }
 
     [Fact]
@@ -229,10 +240,10 @@ public class JobTests
             return last - start;
         };
 
-        Level.Play("Z");
+        Level.Play("Z *2");
         Assert.Equal("Z", PlayerAnimator.trigger);
         Assert.True(Vector3.Distance(new Vector3(-0.5f, 0, 0.25f), drift()) < 0.1f);
-        Level.Play("X");
+        Level.Play("X *2");
         Assert.Equal(Vector3.zero, drift());
     }
 
@@ -257,12 +268,20 @@ public class JobTests
         Assert.Equal(offset, raver.transform.position - pot.position);
 
         WalkTo(() => raver.transform.position, 0.5f);
-        Level.Play("X");
+        Level.Play("X *2");
         WalkTo(() => raver.transform.position, 0.5f);
         Level.Play("X");
+        Level.Play("");
+        // The raver dies on a frame with two physics steps, and stops pushing once.
+        Engine.Frame(new KeyCode[0], new KeyCode[0], 2);
         Level.Play("*20");
         Assert.DoesNotContain(raver, All("Raver"));
         Assert.True(pot.GetComponent<Rigidbody>().velocity.magnitude < 0.2f);
+
+        Assert.True(Until(() => All("Raver").Any(r => r.transform.parent == pot), 800));
+        start = pot.position;
+        Level.Play("*25");
+        Assert.True(Vector3.Distance(start, pot.position) > 0.4f);
     }
 
     [Fact]
