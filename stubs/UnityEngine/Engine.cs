@@ -45,7 +45,7 @@ namespace UnityEngine
     }
 
     /// <summary>
-    /// A frame is one fixed step unless the host asks for other, so a run repeats.
+    /// A frame is one fixed step of 0.02 s unless the host asks for another count, so a run repeats.
     /// </summary>
     public static class Time
     {
