@@ -272,7 +272,8 @@ public class JobTests
         WalkTo(() => raver.transform.position, 0.5f);
         Level.Play("X");
         Level.Play("");
-        // The raver dies on a frame with two physics steps, and stops pushing once.
+        // Killed on the frame before, the raver is removed on a frame with two physics steps, and
+        // stops pushing once.
         Engine.Frame(new KeyCode[0], new KeyCode[0], 2);
         Level.Play("*20");
         Assert.DoesNotContain(raver, All("Raver"));
