@@ -40,7 +40,7 @@ public class ReceiptController : MonoBehaviour
         }
 
         // Shows the rounds left. It can reach zero or below at the win.
-        GameObject.FindGameObjectWithTag("Rounds").GetComponent<Text>().text = howManyRounds + string.Empty;
+        GameObject.FindGameObjectWithTag("Rounds").GetComponent<Text>().text = howManyRounds.ToString();
 
     }
 
