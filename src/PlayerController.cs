@@ -89,7 +89,7 @@ public class PlayerController : MonoBehaviour
         }
 
         // The prefab must carry PunchColliderContainer, or the next line throws.
-        Rigidbody punch = Instantiate(PCC, this.transform.position + Offset, Quaternion.identity) as Rigidbody;
+        Rigidbody punch = Instantiate(PCC, this.transform.position + Offset, Quaternion.identity);
         punch.gameObject.GetComponent<PunchColliderContainer>().Move(Move);
         anim.SetTrigger("Z");
     }

@@ -74,7 +74,7 @@ public class PlayerControllerOriginal : MonoBehaviour
             Move = new Vector3(-0.5f, 0, -0.25f);
         }
 
-        Rigidbody punch = Instantiate(PCC, this.transform.position + Offset, Quaternion.identity) as Rigidbody;
+        Rigidbody punch = Instantiate(PCC, this.transform.position + Offset, Quaternion.identity);
         punch.gameObject.GetComponent<PunchColliderContainer>().Move(Move);
     }
 
