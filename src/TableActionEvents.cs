@@ -30,7 +30,7 @@ public class TableActionEvents : MonoBehaviour
 	public Sprite FButton;
 
 	private GameObject player;
-	private ReceiptController ing;
+	private ReceiptController receipt;
 
 	// Use this for initialization
 	void Start()
@@ -44,7 +44,7 @@ public class TableActionEvents : MonoBehaviour
 		buttonOrderToPress = new KeyCode[buttonsPlayerCanPress.Length];
 		onCollision = false;
 		player = GameObject.FindGameObjectWithTag("Player");
-		ing = FindObjectOfType<ReceiptController>();
+		receipt = FindObjectOfType<ReceiptController>();
 	}
 
 	// Update is called once per frame
@@ -98,7 +98,7 @@ public class TableActionEvents : MonoBehaviour
 		{
 			// Starts only inside the trigger and only when the held item equals the ingredient the
 			// receipt asks for.
-			if (Input.GetKeyDown(KeyCode.C) && onCollision && player.GetComponent<PlayerController>().getItemOnInventory() == ing.whichIngredientToSearchFor())
+			if (Input.GetKeyDown(KeyCode.C) && onCollision && player.GetComponent<PlayerController>().getItemOnInventory() == receipt.whichIngredientToSearchFor())
 			{
 				startEvent();
 			}
@@ -146,21 +146,21 @@ public class TableActionEvents : MonoBehaviour
 		}
 	}
 
-	void updateButtonSprite(KeyCode whichButtonToMash)
+	void updateButtonSprite(KeyCode button)
 	{
-		if (whichButtonToMash == KeyCode.A)
+		if (button == KeyCode.A)
 		{
 			GetComponentInChildren<SpriteRenderer>().sprite = AButton;
 		}
-		else if (whichButtonToMash == KeyCode.S)
+		else if (button == KeyCode.S)
 		{
 			GetComponentInChildren<SpriteRenderer>().sprite = SButton;
 		}
-		else if (whichButtonToMash == KeyCode.D)
+		else if (button == KeyCode.D)
 		{
 			GetComponentInChildren<SpriteRenderer>().sprite = DButton;
 		}
-		else if (whichButtonToMash == KeyCode.F)
+		else if (button == KeyCode.F)
 		{
 			GetComponentInChildren<SpriteRenderer>().sprite = FButton;
 		}
