@@ -169,18 +169,18 @@ void Start () {
 
         // Random.Range with int arguments returns an int that excludes the upper bound. x is
         // therefore a whole number in [-r, r-1], which keeps the sqrt argument at zero or above.
-        float horizontalComponentUnsigned = Random.Range(-spawnCircleRadius, spawnCircleRadius); // cuidado. esto funca sólo si y = 0
+        float horizontalComponent = Random.Range(-spawnCircleRadius, spawnCircleRadius); // cuidado. esto funca sólo si y = 0
         float verticalComponentSign = Random.value;
 
         // The sign of z is chosen by a coin flip, so spawns land on the whole circle of radius r
         // on the XZ plane, at height 1.
         if (verticalComponentSign <= 0.5)
         {
-            spawnPosition.Set(horizontalComponentUnsigned, 1f, -Mathf.Sqrt(spawnCircleRadius * spawnCircleRadius - horizontalComponentUnsigned * horizontalComponentUnsigned));
+            spawnPosition.Set(horizontalComponent, 1f, -Mathf.Sqrt(spawnCircleRadius * spawnCircleRadius - horizontalComponent * horizontalComponent));
         }
         else
         {
-            spawnPosition.Set(horizontalComponentUnsigned, 1f, Mathf.Sqrt(spawnCircleRadius * spawnCircleRadius - horizontalComponentUnsigned * horizontalComponentUnsigned));
+            spawnPosition.Set(horizontalComponent, 1f, Mathf.Sqrt(spawnCircleRadius * spawnCircleRadius - horizontalComponent * horizontalComponent));
         }
 
         Instantiate(raver, spawnPosition, new Quaternion());
@@ -190,16 +190,16 @@ void Start () {
     {
         Vector3 spawnPosition = new Vector3();
 
-        float horizontalComponentUnsigned = Random.Range(-spawnCircleRadius, spawnCircleRadius); // cuidado. esto funca sólo si y = 0
+        float horizontalComponent = Random.Range(-spawnCircleRadius, spawnCircleRadius); // cuidado. esto funca sólo si y = 0
         float verticalComponentSign = Random.value;
 
         if (verticalComponentSign <= 0.5)
         {
-            spawnPosition.Set(horizontalComponentUnsigned, 1f, -Mathf.Sqrt(spawnCircleRadius * spawnCircleRadius - horizontalComponentUnsigned * horizontalComponentUnsigned));
+            spawnPosition.Set(horizontalComponent, 1f, -Mathf.Sqrt(spawnCircleRadius * spawnCircleRadius - horizontalComponent * horizontalComponent));
         }
         else
         {
-            spawnPosition.Set(horizontalComponentUnsigned, 1f, Mathf.Sqrt(spawnCircleRadius * spawnCircleRadius - horizontalComponentUnsigned * horizontalComponentUnsigned));
+            spawnPosition.Set(horizontalComponent, 1f, Mathf.Sqrt(spawnCircleRadius * spawnCircleRadius - horizontalComponent * horizontalComponent));
         }
 
         Instantiate(animal, spawnPosition, new Quaternion());
