@@ -1,4 +1,4 @@
-// One test for each job of shared/jobs.md, played through the level that example/ builds, with
+// Tests of the game, played through the level that example/ builds, with
 // keys and frames as the example plays them. The engine stand-in is one static world, so the
 // tests run one at a time.
 using System;
@@ -10,7 +10,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests
+public class GameTests
 {
     static GameObject Tagged(string tag) => GameObject.FindGameObjectWithTag(tag);
 
@@ -142,7 +142,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job1_StartBuildsTheLevelAndLoadLevelBuildsItAgain()
+    public void StartBuildsTheLevelAndLoadLevelBuildsItAgain()
     {
         Engine.Load(Level.Build);
         Level.Play("RightArrow *10");
@@ -157,7 +157,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job2_ArrowsMoveThePlayerAtSpeedWithinThePlayableRadius()
+    public void ArrowsMoveThePlayerAtSpeedWithinThePlayableRadius()
     {
         Engine.Load(Level.Build);
         Level.Play("RightArrow *10");
@@ -172,7 +172,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job2_APunchFacesTheDominantDirectionAndTurnsBackFromLeft()
+    public void APunchFacesTheDominantDirectionAndTurnsBackFromLeft()
     {
         Engine.Load(Level.Build);
         Level.Play("LeftArrow X *2");
@@ -193,7 +193,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job3_TwoLightPunchesKnockARaverBackThenKillIt()
+    public void TwoLightPunchesKnockARaverBackThenKillIt()
     {
         Engine.Load(Level.Build);
         Assert.True(Until(() => All("Raver").Count > 0, 100));
@@ -226,7 +226,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job4_AHeavyPunchDriftsByItsMoveOffsetAndALightOneStays()
+    public void AHeavyPunchDriftsByItsMoveOffsetAndALightOneStays()
     {
         Engine.Load(Level.Build);
         Func<Vector3> hitbox = () => UnityEngine.Object.FindObjectOfType<PunchColliderContainer>().transform.position;
@@ -248,7 +248,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job5_RaversDanceWalkToThePotAndPushItUntilKilled()
+    public void RaversDanceWalkToThePotAndPushItUntilKilled()
     {
         Engine.Load(Level.Build);
         Assert.True(Until(() => All("Raver").Count > 0, 100));
@@ -286,7 +286,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job5_RaversSpawnOnAShrinkingSchedule()
+    public void RaversSpawnOnAShrinkingSchedule()
     {
         Engine.Load(Level.Build);
         List<int> spawns = new List<int>();
@@ -300,7 +300,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job6_APickedUpVegetableShowsInTheInventoryAndTheNextAppearsAfterTheWait()
+    public void APickedUpVegetableShowsInTheInventoryAndTheNextAppearsAfterTheWait()
     {
         Engine.Load(Level.Build);
         Assert.True(Until(() => All("Vegetable").Count > 0, 60));
@@ -322,7 +322,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job7_SpawnControlPausesVegetablesAndRunsAnimalsOnAShrinkingSchedule()
+    public void SpawnControlPausesVegetablesAndRunsAnimalsOnAShrinkingSchedule()
     {
         Engine.Load(Level.Build);
         Level.Play("");
@@ -353,7 +353,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job8_TheReceiptShowsTheWantedIngredientNothingHeldAndTheRoundsLeft()
+    public void TheReceiptShowsTheWantedIngredientNothingHeldAndTheRoundsLeft()
     {
         Engine.Load(Level.Build);
         Level.Play("");
@@ -364,7 +364,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job9_TheTableChallengeKeepsTheWantedIngredientAndAWrongKeyDropsIt()
+    public void TheTableChallengeKeepsTheWantedIngredientAndAWrongKeyDropsIt()
     {
         Retry(() =>
         {
@@ -406,7 +406,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job10_OnlyAProcessedItemThrownIntoThePotCountsARound()
+    public void OnlyAProcessedItemThrownIntoThePotCountsARound()
     {
         Retry(() =>
         {
@@ -434,7 +434,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job11_TheLastRoundsThrowWinsAndAKeyAfter100FramesReloads()
+    public void TheLastRoundsThrowWinsAndAKeyAfter100FramesReloads()
     {
         Retry(() =>
         {
@@ -458,7 +458,7 @@ public class JobTests
     }
 
     [Fact]
-    public void Job12_ThePotLeavingTheRingLosesAndAKeyAfter100FramesReloads()
+    public void ThePotLeavingTheRingLosesAndAKeyAfter100FramesReloads()
     {
         Engine.Load(Level.Build);
         Level.Play("");
